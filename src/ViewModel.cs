@@ -28,10 +28,7 @@ namespace RentaVia
         }
         public bool CanExecute(object parameter)
         {
-            // The predicate runs, but its result is ignored, so the command always reports that it
-            // can execute.
-            _func?.Invoke();
-            return true;
+            return _func?.Invoke() ?? true;
         }
 
         public event EventHandler CanExecuteChanged;
@@ -49,8 +46,6 @@ namespace RentaVia
         {
             _imgService = new ImageService();
             OpenCommand = new RelayCommand(Open, () => true);
-            // The export predicate has no effect on enabling, so Export checks for a missing image
-            // itself.
             ExportCommand = new RelayCommand(Export, () => (_modifiedImage != null )); 
             // Setting the property rather than the field raises the change notification; with no
             // image loaded yet, no conversion runs.
@@ -142,6 +137,7 @@ namespace RentaVia
             {
                 // Always monochrome here, so the export holds only black and white pixels.
                 _modifiedImage = _imgService.ConvertImageToBitmap(_originalImage, GrayScaleThreshold, GrayScaleLevelEnum.Monochrome);
+                ((RelayCommand)ExportCommand).RaiseCanExecuteChanged();
                 ImageOutputSource = BitmapConversion.BitmapToBitmapSource(_modifiedImage);
                 RaisePropertyChanged(nameof(ImageOutputSource));
             }
