@@ -68,7 +68,9 @@ namespace RentaVia
                 }
                 image[i] = newByte;
             }
-            return ConvertMonochromeToBitmap(image, new System.Drawing.Size(bmp.Width, bmp.Height));
+            var output = ConvertMonochromeToBitmap(image, new System.Drawing.Size(bmp.Width, bmp.Height));
+            bmp.Dispose();
+            return output;
         }
 
         public Bitmap ConvertMonochromeToBitmap(byte[] image, Size size)

@@ -118,6 +118,7 @@ namespace RentaVia
 
         private void UpdateImageInputSource(string filename)
         {
+            _originalImage?.Dispose();
             _originalImage = (Bitmap)Image.FromFile(filename, true);
             // Only a notice; ConvertImageToBitmap does the rescale to 1024x768.
             if(_originalImage.Width != 1024 || _originalImage.Height != 768)
@@ -136,6 +137,7 @@ namespace RentaVia
         if(_originalImage != null)
             {
                 // Always monochrome here, so the export holds only black and white pixels.
+                _modifiedImage?.Dispose();
                 _modifiedImage = _imgService.ConvertImageToBitmap(_originalImage, GrayScaleThreshold, GrayScaleLevelEnum.Monochrome);
                 ((RelayCommand)ExportCommand).RaiseCanExecuteChanged();
                 ImageOutputSource = BitmapConversion.BitmapToBitmapSource(_modifiedImage);
