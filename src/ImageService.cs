@@ -21,8 +21,7 @@ namespace RentaVia
         {
             // Every output is 1024x768, whatever the source size; the packing below relies on the
             // width being a multiple of 8.
-            var bmp1 = new Bitmap(originalBitmap, new System.Drawing.Size(1024, 768));
-            var bmp = bmp1;
+            var bmp = new Bitmap(originalBitmap, new System.Drawing.Size(1024, 768));
 
             // The raw buffer holds bytes in blue, green, red order, so the three values passed as
             // r, g, b are really b, g, r; the average is unaffected.
