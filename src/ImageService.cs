@@ -25,7 +25,7 @@ namespace RentaVia
 
             // The raw buffer holds bytes in blue, green, red order, so the three values passed as
             // r, g, b are really b, g, r; the average is unaffected.
-            var p = ConvertBitmapToRgbArray(bmp);
+            var rgbValues = ConvertBitmapToRgbArray(bmp);
             var totalPixels = bmp.Width * bmp.Height;
 
             _grayScaleThreshold = grayScaleThreshold;
@@ -41,19 +41,19 @@ namespace RentaVia
             // bytes in monochrome.
             var image = new byte[totalPixels / pixelsPerByte];
 
-            int p2 = 0;
+            int byteIndex = 0;
             for (int i = 0; i < image.Length; i++)
             {
                 newByte = 0;
                 for (var j = 0; j < pixelsPerByte; j++)
                 {
-                    v = grayScaleLevel == GrayScaleLevelEnum.FourGrayScale ? ConvertColorTo4GrayScale(p[p2++], p[p2++], p[p2++]) : ConvertColorToMonochrome(p[p2++], p[p2++], p[p2++]);
+                    v = grayScaleLevel == GrayScaleLevelEnum.FourGrayScale ? ConvertColorTo4GrayScale(rgbValues[byteIndex++], rgbValues[byteIndex++], rgbValues[byteIndex++]) : ConvertColorToMonochrome(rgbValues[byteIndex++], rgbValues[byteIndex++], rgbValues[byteIndex++]);
 
                     // Formats with alpha carry a fourth byte per pixel that is skipped; without
                     // alpha each pixel takes three bytes.
                     if (Image.IsAlphaPixelFormat(bmp.PixelFormat))
                     {
-                        p2++;
+                        byteIndex++;
                     }
 
                     newByte |= v;
