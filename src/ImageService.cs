@@ -32,7 +32,7 @@ namespace RentaVia
 
             var pixelsPerByte = grayScaleLevel == GrayScaleLevelEnum.FourGrayScale ? 4 : 8;
 
-            var bitsPerPixel = 8;
+            var bitsPerByte = 8;
 
             byte v = 0;
             byte newByte = 0;
@@ -62,7 +62,7 @@ namespace RentaVia
                     {
                         // Shift by 1 bit in monochrome or 2 bits in gray mode, but not after the
                         // last pixel, so the first pixel ends up in the most significant bits.
-                        newByte <<= bitsPerPixel / pixelsPerByte;
+                        newByte <<= bitsPerByte / pixelsPerByte;
                     }
                 }
                 image[i] = newByte;
@@ -74,19 +74,19 @@ namespace RentaVia
 
         public Bitmap ConvertMonochromeToBitmap(byte[] image, Size size)
         {
-            var bitsPerPixel = 8;
+            var bitsPerByte = 8;
             var bmp = new Bitmap(size.Width, size.Height);
             for (int y = 0; y < size.Height; y++)
             {
-                for (var x = 0; x < size.Width / bitsPerPixel; x++)
+                for (var x = 0; x < size.Width / bitsPerByte; x++)
                 {
                     // The most significant bit of each byte is the leftmost of its 8 pixels,
                     // matching the packing order above.
-                    int v = image[y * size.Width / bitsPerPixel + x];
-                    for (var pixelIndex = 0; pixelIndex < bitsPerPixel; pixelIndex++)
+                    int v = image[y * size.Width / bitsPerByte + x];
+                    for (var pixelIndex = 0; pixelIndex < bitsPerByte; pixelIndex++)
                     {
-                        var isWhite = (v >> (bitsPerPixel - 1 - pixelIndex)) & 1;
-                        bmp.SetPixel(x * bitsPerPixel + pixelIndex, y, isWhite == 1 ? Color.White : Color.Black);
+                        var isWhite = (v >> (bitsPerByte - 1 - pixelIndex)) & 1;
+                        bmp.SetPixel(x * bitsPerByte + pixelIndex, y, isWhite == 1 ? Color.White : Color.Black);
                     }
                 }
 
